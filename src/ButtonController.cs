@@ -231,8 +231,8 @@ public class ButtonController : InputBase
             case Button.OpenPausePannel: OpenPausePannel(); break;
             case Button.ClosePausePannel: ClosePausePannel(); break;
             case Button.Buy: BuyButton(); break;
-            case Button.MoreGames: RateButton(); break;
-            case Button.Rate: MoreGamesButton(); break;
+            case Button.MoreGames: MoreGamesButton(); break;
+            case Button.Rate: RateButton(); break;
             case Button.CloseTutorial: CloseTutorialButton(); break;
             case Button.ShowTips: ShowTipsButton(); break;
 		}

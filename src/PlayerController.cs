@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DG.Tweening;
+using Spine.Unity;
 using UnityEngine;
 
 public class PlayerController : BaseController

@@ -632,6 +632,7 @@ public class PlaygroundController: BaseController
         {
             GameManager.Instance.isLayOutBack = false;
             GameManager.Instance.LayoutTransition(GameManager.Scenes.Menu);
+            return;
         }
         switch(gameState)
         {
