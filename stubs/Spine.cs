@@ -17,8 +17,6 @@ namespace Spine
 	public class TrackEntry
 	{
 		public Animation Animation { get; internal set; }
-
-		public bool Loop { get; internal set; }
 	}
 
 	public class AnimationState
@@ -29,7 +27,7 @@ namespace Spine
 
 		public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
 		{
-			tracks[trackIndex] = new TrackEntry { Animation = new Animation(animationName), Loop = loop };
+			tracks[trackIndex] = new TrackEntry { Animation = new Animation(animationName) };
 			return tracks[trackIndex];
 		}
 
@@ -37,7 +35,7 @@ namespace Spine
 		/// unless the track is empty.</summary>
 		public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
 		{
-			TrackEntry entry = new TrackEntry { Animation = new Animation(animationName), Loop = loop };
+			TrackEntry entry = new TrackEntry { Animation = new Animation(animationName) };
 			tracks[trackIndex] = tracks[trackIndex] ?? entry;
 			return entry;
 		}
