@@ -68,7 +68,7 @@ public static class Scene
 		GameObject root = Make("Playground", null, 0f, 0f);
 		PlaygroundController playground = root.AddComponent<PlaygroundController>();
 		ScoreController score = root.AddComponent<ScoreController>();
-		playground.self = score.self = root;
+		playground.self = root;
 		playground.cells = new List<CellController>();
 		playground.activeCells = new List<CellController>();
 		playground.cellsGroup = Make("CellsGroup", root, 0f, 0f).transform;
@@ -87,7 +87,6 @@ public static class Scene
 
 		BuildGui(root, playground, score);
 		playground.player = BuildPlayer(root);
-		playground.playerGameObject = playground.player.transform;
 		playground.Shark = Beast("Shark", root, 14f, -4.6f, new Vector2(2.4f, 1.2f));
 		playground.Bird = Beast("Bird", root, 16f, 3f, new Vector2(1.4f, 1f));
 		playground.Bird.skins = new List<string> { "Blue", "Green" };
@@ -157,7 +156,6 @@ public static class Scene
 	{
 		GameObject playerObject = Make("Player", root, 0f, -2f);
 		PlayerController player = playerObject.AddComponent<PlayerController>();
-		player.self = playerObject;
 		playerObject.AddComponent<Rigidbody2D>().gravityScale = PlaygroundController.NORMAL_GRAVITY_SCALE;
 		PolygonCollider2D body = playerObject.AddComponent<PolygonCollider2D>();
 		body.size = new Vector2(1.4f, 3f);
