@@ -132,9 +132,8 @@ public class PlayerController : BaseController
 			}
 			float dist = Mathf.Abs(ObsticalHit.point.x - this.lineCastObstical1Start.position.x);
 			distanceToAnObctical = dist < distanceToAnObctical ? dist : distanceToAnObctical;
-			// A hit exactly at the ray start on the first sample makes the max zero, and this
-			// divides by zero.
-			PlaygroundController.Instance.deltaAcceleration = distanceToAnObctical / maxDistanceToAnObctical;
+			// A hit at the ray start (a max of zero) is as close as one gets: the world stops.
+			PlaygroundController.Instance.deltaAcceleration = maxDistanceToAnObctical == 0 ? 0 : distanceToAnObctical / maxDistanceToAnObctical;
 
 			// Once an obstacle is flagged, this stays true until the caller resets the flag.
 			return isAnObsticalOnTheRight ? true : ObsticalHit.collider != null;

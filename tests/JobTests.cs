@@ -114,6 +114,23 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
+	public void BalloonComingDownOnARockPastTheRaysStartStopsTheWorldAndMovesOnOnceClear()
+	{
+		Program.Start();
+		Run("tap Play", "down MoveUp", "frames 10", "up MoveUp", "down MoveUp", "frames 20", "up MoveUp");
+		float score = Score.score;
+		foreach (string command in new[] { "frames 300", "down MoveUp", "frames 90", "up MoveUp" })
+		{
+			Run(command);
+			Assert.False(float.IsNaN(Playground.activeSellsGroup.position.x));
+			Assert.True(Score.score >= score);
+			score = Score.score;
+		}
+		Run("frames 120");
+		Assert.True(Score.score > score);
+	}
+
+	[Fact]
 	public void WaterStartsPaddlingAndLiftingOffEndsIt()
 	{
 		PlayOnWater();
