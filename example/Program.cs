@@ -79,6 +79,9 @@ public static class Program
 				Scene.objects[words[1]].transform.position = new Vector3(float.Parse(words[2], CultureInfo.InvariantCulture),
 					float.Parse(words[3], CultureInfo.InvariantCulture), 0f);
 				return null;
+			case "event":
+				Scene.objects[words[1]].SendMessage(words[2]);
+				return null;
 			case "show":
 				return Show(Scene.objects[words[1]]);
 			case "pause":

@@ -226,6 +226,15 @@ public class JobTests : GameTest
 		Run("frames 60");
 		Assert.True(Find("BirdBody").transform.position.y < GetScreen.bottom);
 		Assert.True(Find("BirdSplash").activeSelf);
+		// The clip's events: the bird spawns again and attacks again; the bees buzz.
+		Run("place Bird 16 3", "event Bird Refresh");
+		Assert.True(Find("BirdBody").activeSelf && Playground.Bird.collider2D.enabled && !Playground.Bird.isHasBeenHit);
+		Assert.Equal(-0.3f, Find("BirdBody").transform.localPosition.y, 3);
+		Run("place Bird 1.5 -3", "frames 2");
+		Assert.Equal("Attack", Animation("BirdBody"));
+		Run("event Bees BeeSound");
+		Assert.Equal("bees", GameManager.Instance.BeesAudioSource.clip.name);
+		Assert.True(GameManager.Instance.BeesAudioSource.isPlaying);
 	}
 
 	[Fact]

@@ -90,6 +90,12 @@ namespace UnityEngine
 			return component;
 		}
 
+		/// <summary>Calls the named method on each enabled behaviour of the object.</summary>
+		public void SendMessage(string methodName)
+		{
+			Engine.Send(transform, methodName, null);
+		}
+
 		internal void Attach(Component component)
 		{
 			component.gameObject = this;
