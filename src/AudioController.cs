@@ -97,7 +97,7 @@ public static class AudioController
 			}
 			else if (enabled)
 			{
-				audioSource.Play();
+				audioSource.UnPause();
 			}
 		}
 	}

@@ -203,9 +203,8 @@ public class BeastController : MonoBehaviour
                         if (skeletonAnimation.transform.position.y < GetScreen.bottom + 1)
                         {
                             print("watersplash");
-                            // Birds play the splash sound through the bird audio source, while
-                            // bees use the water splash source.
-                            AudioController.PlayStream(GameManager.Instance.BirdAudioSource,
+                            // The splash has its own source, so the bird's death sound plays on.
+                            AudioController.PlayStream(GameManager.Instance.waterSplashAudioSource,
                                 LanguageAudio.Instance.GetSoundByName("waterSplash"));
                             wateSplash.SetActive(true);
                             ishasTouchedWater = true;

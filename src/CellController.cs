@@ -174,9 +174,7 @@ public class CellController : MonoBehaviour
 		{
 			if (skeletonAnimation != null)
 			{
-				// This destroys only the SkeletonAnimation component; the star GameObject stays
-				// under its placeholder.
-				UnityEngine.Object.Destroy(skeletonAnimation);
+				UnityEngine.Object.Destroy(skeletonAnimation.gameObject);
 			}
 		}
 		this.stars.Clear();

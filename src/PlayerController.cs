@@ -92,17 +92,18 @@ public class PlayerController : BaseController
 		}
 
 		// This reads the track's current entry right after setting it, so a queued anim2 does not
-		// count yet; the paddle collider is on only while "Attack" is current.
+		// count yet; the paddle collider is on only while "Attack" plays.
 		string animName = basket.state.GetCurrent(0).Animation.Name;
 		if (animName == "Attack")
 		{
 			paddleCollider.enabled = true;
+			// Once the swing ends, the paddle is put away and attacking is re-armed.
+			basket.state.GetCurrent(0).Complete += entry => { paddleCollider.enabled = false; isAttackable = true; };
 		}
 		else
 		{
 			paddleCollider.enabled = false;
-			// Any non-attack animation re-arms attacking, so playing "Attack" followed by "Idle"
-			// keeps isAttackable false until another SetAnimation call.
+			// Any non-attack animation re-arms attacking.
 			isAttackable = true;
 		}
 	}
@@ -162,10 +163,11 @@ public class PlayerController : BaseController
 		}
 
 		isAnObsticalOnTheRight = false;
-		// Each cast overwrites the flag, so only the third ray's result survives; the first ray
-		// still updates the distance tracking inside lineCast.
+		// An obstacle on any of the three rays flags it; each ray also updates the distance
+		// tracking inside lineCast.
 		isAnObsticalOnTheRight = lineCast(lineCastObstical1Start, lineCastObstical1End, true) ? true : false;
-		isAnObsticalOnTheRight = lineCast(lineCastObstical3Start, lineCastObstical3End, true) ? true : false;
+		isAnObsticalOnTheRight = lineCast(lineCastObstical2Start, lineCastObstical2End, true) ? true : isAnObsticalOnTheRight;
+		isAnObsticalOnTheRight = lineCast(lineCastObstical3Start, lineCastObstical3End, true) ? true : isAnObsticalOnTheRight;
 		isGrounded = lineCast(lineCastGroundStart, lineCastGroundEnd) ? true : false;
 	}
 

@@ -309,7 +309,7 @@ public class PlaygroundController: BaseController
             forceForward_btn.ButtonUp();
 
             closePausePannel_btn.collider.enabled = false;
-            closePausePannel_btn.transform.DOScale(Vector2.one*0.3f, 0.1f).OnComplete( () =>
+            closePausePannel_btn.transform.DOScale(Vector2.zero, 0.1f).OnComplete( () =>
             {
                 openPausePannel_btn.transform.DOScale(Vector2.one*0.3f, 0.1f).OnComplete( () =>
                 {
@@ -406,7 +406,7 @@ public class PlaygroundController: BaseController
 
         for(int i = 1; i < ACTIVE_CELLS_COUNT; i++)
         {
-            int seed = Random.Range(0, cells.Count - 1);
+            int seed = Random.Range(0, cells.Count);
 
             activeCells.Add(cells[seed]);
             cells.RemoveAt(seed);
@@ -437,9 +437,11 @@ public class PlaygroundController: BaseController
 
             if (activeCells[0].tag != "StartCell")
                 cells.Add(activeCells[0]);
+            else
+                Destroy(activeCells[0].gameObject);
 
-            cells[cells.Count - 1].gameObject.transform.parent = cellsGroup.transform;
-            cells[cells.Count - 1].gameObject.transform.position = Vector2.zero;
+            activeCells[0].gameObject.transform.parent = cellsGroup.transform;
+            activeCells[0].gameObject.transform.position = Vector2.zero;
             activeCells.RemoveAt(0);
 
             int seed = Random.Range(0, cells.Count);

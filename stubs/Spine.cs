@@ -1,5 +1,6 @@
-// Stand-in for the Spine runtime and its Unity renderer (Spine, Spine.Unity): it records the
-// animations it is told to play; there is no skeleton data and nothing is drawn.
+// Stand-in for the Spine runtime and its Unity renderer (Spine, Spine.Unity): it plays the animations
+// it is told to play on their tracks; there is no skeleton data, so every animation is a blank one of
+// one second, and nothing is drawn.
 using UnityEngine;
 
 namespace Spine
@@ -17,10 +18,29 @@ namespace Spine
 	public class TrackEntry
 	{
 		public Animation Animation { get; internal set; }
+
+		internal float time;
+		internal TrackEntry next;
+
+		/// <summary>Raised each time the animation reaches its end.</summary>
+		public event AnimationState.TrackEntryDelegate Complete;
+
+		internal void OnComplete()
+		{
+			if (Complete != null)
+			{
+				Complete(this);
+			}
+		}
 	}
 
 	public class AnimationState
 	{
+		public delegate void TrackEntryDelegate(TrackEntry trackEntry);
+
+		/// <summary>With no skeleton data, every animation lasts this long, in seconds.</summary>
+		private const float Duration = 1f;
+
 		private readonly TrackEntry[] tracks = new TrackEntry[4];
 
 		public float TimeScale = 1f;
@@ -31,13 +51,48 @@ namespace Spine
 			return tracks[trackIndex];
 		}
 
-		/// <summary>Queued after the current entry; with no animation data it never becomes current
-		/// unless the track is empty.</summary>
+		/// <summary>Queued to start when the last entry of the track reaches its end.</summary>
 		public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
 		{
 			TrackEntry entry = new TrackEntry { Animation = new Animation(animationName) };
-			tracks[trackIndex] = tracks[trackIndex] ?? entry;
+			TrackEntry last = tracks[trackIndex];
+			while (last != null && last.next != null)
+			{
+				last = last.next;
+			}
+			if (last == null)
+			{
+				tracks[trackIndex] = entry;
+			}
+			else
+			{
+				last.next = entry;
+			}
 			return entry;
+		}
+
+		/// <summary>Moves each track on by delta seconds; an entry that reaches its end completes, and
+		/// the one queued after it takes its place.</summary>
+		internal void Update(float delta)
+		{
+			for (int i = 0; i < tracks.Length; i++)
+			{
+				TrackEntry entry = tracks[i];
+				if (entry == null)
+				{
+					continue;
+				}
+				int ends = (int)((entry.time + delta * TimeScale) / Duration) - (int)(entry.time / Duration);
+				entry.time += delta * TimeScale;
+				if (ends > 0 && entry.next != null)
+				{
+					tracks[i] = entry.next;
+				}
+				for (int end = 0; end < ends; end++)
+				{
+					entry.OnComplete();
+				}
+			}
 		}
 
 		public TrackEntry GetCurrent(int trackIndex)
@@ -67,5 +122,10 @@ namespace Spine.Unity
 		public AnimationState state { get { return animationState = animationState ?? new AnimationState(); } }
 
 		public Skeleton skeleton { get { return skeletonData = skeletonData ?? new Skeleton(); } }
+
+		void Update()
+		{
+			state.Update(Time.deltaTime * timeScale);
+		}
 	}
 }

@@ -93,16 +93,25 @@ public class JobTests : GameTest
 		Assert.Equal("Attack", Animation("Basket"));
 		Assert.True(Player.paddleCollider.enabled);
 		Assert.True(GameManager.Instance.playerAttackAudioSource.isPlaying);
+		// Once the swing is over, still in the air, the paddle is put away and the dog swings again.
+		Run("frames 60");
+		Assert.False(Player.isHasTouchedWater);
+		Assert.Equal("Idle", Animation("Basket"));
+		Assert.False(Player.paddleCollider.enabled);
+		Run("tap Field");
+		Assert.Equal("Attack", Animation("Basket"));
 	}
 
 	[Fact]
 	public void ObstaclesSlowTheWorldFlagTheCollisionAndHoldTheBalloon()
 	{
 		PlayOnWater();
+		GameObject rock = ActiveCell(cell => cell.elements.Count > 0).elements[0];
+		Bring(rock.transform);
+		Playground.activeSellsGroup.position += Vector3.right * 3f;
 		Run("frames 60");
 		Assert.True(Player.isAnObsticalOnTheRight);
 		Assert.True(Playground.acceleration < 0.5f);
-		GameObject rock = ActiveCell(cell => cell.elements.Count > 0).elements[0];
 		Bring(rock.transform);
 		Run("frames 2");
 		Assert.True(Player.isCollided);
@@ -111,6 +120,13 @@ public class JobTests : GameTest
 		Run("frames 2");
 		Assert.True(Player.isGrounded);
 		Assert.Equal(0f, Player.thisRigidBody.gravityScale);
+		// A rock ahead whose underside hangs between the first ray and the lower ones is seen too.
+		Player.transform.position = new Vector3(0f, 2f, 0f);
+		Run("frames 1");
+		Vector3 ray = Player.lineCastObstical1Start.position;
+		rock.transform.position = new Vector3(ray.x + 1.5f, ray.y + 1.38f, 0f);
+		Run("frames 1");
+		Assert.True(Player.isAnObsticalOnTheRight);
 	}
 
 	[Fact]
@@ -176,9 +192,10 @@ public class JobTests : GameTest
 	[Fact]
 	public void MagnetWidensTheReachFor15Seconds()
 	{
-		PlayOnWater();
+		Program.Start();
+		Run("tap Play");
 		CellController cell = ActiveCell(c => c.magnet != null);
-		Bring(cell.magnet.transform);
+		cell.magnet.transform.position = Player.collector.position;
 		Run("frames 1");
 		Assert.Equal(PlaygroundController.MAGNET_FEAT_DIST, Playground.minFeatDist);
 		Assert.True(Player.magnet.activeSelf);
@@ -330,10 +347,13 @@ public class JobTests : GameTest
 		Run("tap Music");
 		Assert.Equal(1f, GameManager.Instance.musikAudioSource.volume);
 		Assert.Equal("Music_on", Find("Music").GetComponent<SpriteRenderer>().sprite.name);
-		Run("pause");
+		// The splash is over by now: resuming goes on with what was playing and does not replay it.
+		Run("tap Sounds", "frames 60", "pause");
 		Assert.False(GameManager.Instance.musikAudioSource.isPlaying);
 		Run("resume");
 		Assert.True(GameManager.Instance.musikAudioSource.isPlaying);
+		Assert.True(GameManager.Instance.wavesAudioSource.isPlaying);
+		Assert.False(GameManager.Instance.waterSplashAudioSource.isPlaying);
 		Engine.ApplicationQuit();
 		Assert.False(GameManager.Instance.musikAudioSource.isPlaying);
 	}
@@ -367,7 +387,8 @@ public class JobTests : GameTest
 		face.faceTarget();
 		Assert.Equal(135f, face.transform.eulerAngles.z, 3);
 
-		PlayOnWater();
+		Program.Start();
+		Run("tap Play");
 		FeatController feat = new GameObject("Feat").AddComponent<FeatController>();
 		feat.isActive = true;
 		feat.transform.position = Player.transform.position + Vector3.right * 3f;

@@ -81,7 +81,7 @@ public class RuleTests : GameTest
 		Assert.Equal(0f, body.localPosition.y, 3);
 		Run("back", "tap Play", "frames 1");
 		Assert.False(Playground.Shark.isHasAttacked);
-		Run("frames 120");
+		Run("place Shark 0.5 -4", "frames 10");
 		Assert.True(Playground.Shark.isHasAttacked);
 	}
 

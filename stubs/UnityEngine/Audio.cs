@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's audio (AudioClip, AudioSource), a device: nothing is heard. A source
-// keeps its settings and knows whether it is playing; a non-looping one stops once its clip has played.
+// keeps its settings and knows whether it is playing or paused; a non-looping one stops once its clip
+// has played.
 namespace UnityEngine
 {
 	public class AudioClip : Object
@@ -21,7 +22,9 @@ namespace UnityEngine
 		public bool loop;
 
 		private bool playing;
+		private bool paused;
 		private float startTime;
+		private float pauseTime;
 
 		public bool isPlaying
 		{
@@ -31,17 +34,35 @@ namespace UnityEngine
 		public void Play()
 		{
 			playing = true;
+			paused = false;
 			startTime = Time.unscaledTime;
 		}
 
+		/// <summary>Only a source that is playing is paused; UnPause goes on from where it was.</summary>
 		public void Pause()
 		{
+			if (isPlaying)
+			{
+				paused = true;
+				pauseTime = Time.unscaledTime;
+			}
 			playing = false;
+		}
+
+		public void UnPause()
+		{
+			if (paused)
+			{
+				playing = true;
+				paused = false;
+				startTime += Time.unscaledTime - pauseTime;
+			}
 		}
 
 		public void Stop()
 		{
 			playing = false;
+			paused = false;
 		}
 
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
