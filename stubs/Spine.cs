@@ -51,22 +51,17 @@ namespace Spine
 			return tracks[trackIndex];
 		}
 
-		/// <summary>Queued to start when the last entry of the track reaches its end.</summary>
+		/// <summary>Queued to start when the current entry reaches its end.</summary>
 		public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
 		{
 			TrackEntry entry = new TrackEntry { Animation = new Animation(animationName) };
-			TrackEntry last = tracks[trackIndex];
-			while (last != null && last.next != null)
-			{
-				last = last.next;
-			}
-			if (last == null)
+			if (tracks[trackIndex] == null)
 			{
 				tracks[trackIndex] = entry;
 			}
 			else
 			{
-				last.next = entry;
+				tracks[trackIndex].next = entry;
 			}
 			return entry;
 		}
